@@ -1,0 +1,8 @@
+using Microsoft.Extensions.Options;
+
+namespace Substantive.ConnectServices.VirtualClassroom;
+
+[OptionsValidator]
+internal partial class BrainCertOptionsValidator : IValidateOptions<BrainCertOptions>
+{
+}
