@@ -45,7 +45,7 @@ interface IBrainCertApi
     /// times and picks a provider time zone code.
     /// </summary>
     [Post("/schedule")]
-    Task<BrainCertApiResponse<ScheduleLiveClassData>> ScheduleLiveClassAsync(
+    Task<BrainCertApiResponse<ClassDetail>> ScheduleLiveClassAsync(
         [AliasAs("title")] string title,
         [AliasAs("start_time")] string startDateTime,
         [AliasAs("end_time")] string endDateTime,

@@ -8,5 +8,5 @@ namespace Substantive.ConnectServices.VirtualClassroom;
 internal record ListClassesData
 {
     [JsonPropertyName("classes")]
-    public List<ScheduledClass> Classes { get; set; }
+    public List<ClassDetail> Classes { get; set; }
 }

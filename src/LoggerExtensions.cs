@@ -53,19 +53,19 @@ internal static partial class LoggerExtensions
     }
     
     [LoggerMessage(EventId = 50001, EventName = "BrainCertScheduleLiveClassError", Level = LogLevel.Error, Message = "BrainCert schedule live class returned non-OK status. Error: {error}")]
-    public static partial void LogBrainCertScheduleLiveClassError(this ILogger logger, string error, BrainCertApiResponse<BrainCertApi.ScheduleLiveClassData> response, Exception? exception = default);
+    public static partial void LogBrainCertScheduleLiveClassError(this ILogger logger, string error, BrainCertApiResponse<ClassDetail> response, Exception? exception = default);
 
     [LoggerMessage(EventId = 50002, EventName = "BrainCertListClassesError", Level = LogLevel.Error, Message = "BrainCert list classes returned non-OK status. Error: {error}")]
-    public static partial void LogBrainCertListClassesError(this ILogger logger, string error, BrainCertApiResponse<BrainCertApi.ListClassesData> response, Exception? exception = default);
+    public static partial void LogBrainCertListClassesError(this ILogger logger, string error, BrainCertApiResponse<ListClassesData> response, Exception? exception = default);
 
     [LoggerMessage(EventId = 50003, EventName = "BrainCertGetClassError", Level = LogLevel.Error, Message = "BrainCert get class returned non-OK status. Error: {error}")]
-    public static partial void LogBrainCertGetClassError(this ILogger logger, string error, BrainCertApiResponse<BrainCertApi.ClassDetail> response, Exception? exception = default);
+    public static partial void LogBrainCertGetClassError(this ILogger logger, string error, BrainCertApiResponse<ClassDetail> response, Exception? exception = default);
 
     [LoggerMessage(EventId = 50004, EventName = "BrainCertGetLaunchUrlError", Level = LogLevel.Error, Message = "BrainCert get launch URL returned non-OK status. Error: {error}")]
-    public static partial void LogBrainCertGetLaunchUrlError(this ILogger logger, string error, BrainCertApiResponse<BrainCertApi.LaunchUrlData> response, Exception? exception = default);
+    public static partial void LogBrainCertGetLaunchUrlError(this ILogger logger, string error, BrainCertApiResponse<LaunchUrlData> response, Exception? exception = default);
 
     [LoggerMessage(EventId = 50005, EventName = "BrainCertGetClassRecordingsError", Level = LogLevel.Error, Message = "BrainCert get class recordings returned non-OK status. Error: {error}")]
-    public static partial void LogBrainCertGetClassRecordingsError(this ILogger logger, string error, BrainCertApiResponse<BrainCertApi.ClassRecordingsData> response, Exception? exception = default);
+    public static partial void LogBrainCertGetClassRecordingsError(this ILogger logger, string error, BrainCertApiResponse<ClassRecordingsData> response, Exception? exception = default);
 
     [LoggerMessage(EventId = 70002, EventName = "MsTeamsGetLaunchUrlError", Level = LogLevel.Error, Message = "Error retrieving MS Teams meeting for GetLaunchUrl. Meeting ID: {classId} was not found.")]
     public static partial void LogMsTeamsGetLaunchUrlError(this ILogger logger, string classId, Exception? exception = default);

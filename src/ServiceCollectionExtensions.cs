@@ -79,6 +79,7 @@ public static class ServiceCollectionExtensions
 
         services.AddTransient<BrainCertAdapter>();
         services.AddTransient<BrainCertAuthHandler>();
+        services.AddTransient<BrainCertRewriteResponseHandler>();
         // Outgoing Refit requests pass through the auth handler and then the response rewrite
         // handler, in the order they are added.
         services.AddRefitClient<IBrainCertApi>()
