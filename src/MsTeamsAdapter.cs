@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Graph;
 using Microsoft.Graph.Models;
+using Microsoft.Graph.Models.ODataErrors;
 
 namespace Substantive.ConnectServices.VirtualClassroom;
 
@@ -163,7 +164,7 @@ internal class MsTeamsAdapter(GraphServiceClient graphClient, ILogger<MsTeamsAda
                 .GetAsync(null, cancellationToken)
                 .ConfigureAwait(continueOnCapturedContext: false);
         }
-        catch (ServiceException exceptionItem) when (exceptionItem.ResponseStatusCode == 404)
+        catch (ODataError exceptionItem) when (exceptionItem.ResponseStatusCode == 404)
         {
             this.logger.LogMsTeamsSharePointFolderNotFoundError(
                 folderPath,
@@ -250,10 +251,12 @@ internal class MsTeamsAdapter(GraphServiceClient graphClient, ILogger<MsTeamsAda
         List<RecordingDomain> results = [];
         foreach (DriveItem item in recordingFiles.Value)
         {
-            // The search term is not applied here, so every drive file whose name contains the
-            // class ID is returned even when a search term is given.
+            // As on the SharePoint path, the name must contain the class ID and the optional search
+            // term, ignoring case.
             if (!string.IsNullOrWhiteSpace(item.Name) &&
-                item.Name.Contains(classId, StringComparison.OrdinalIgnoreCase))
+                item.Name.Contains(classId, StringComparison.OrdinalIgnoreCase) &&
+                (string.IsNullOrWhiteSpace(search) ||
+                 item.Name.Contains(search, StringComparison.OrdinalIgnoreCase)))
             {
                 results.Add(new RecordingDomain
                 {
