@@ -118,6 +118,9 @@ public static class ServiceCollectionExtensions
         services.AddSingleton<ClientSecretCredential>(sp =>
             new ClientSecretCredential(serviceOptions.TenantId, serviceOptions.ClientId, serviceOptions.ClientSecret));
 
+        // The Graph client below takes its HttpClient from IHttpClientFactory.
+        services.AddHttpClient();
+
         // Register the GraphServiceClient
         services.AddScoped<GraphServiceClient>(sp =>
         {

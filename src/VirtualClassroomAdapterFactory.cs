@@ -1,20 +1,19 @@
+using Microsoft.Extensions.DependencyInjection;
+
 namespace Substantive.ConnectServices.VirtualClassroom;
 
 /// <summary>
-/// Maps a provider value to its adapter. Both adapters come in through the constructor, so each
-/// must be registered even when only one provider is configured, or resolving this factory fails.
+/// Maps a provider value to its adapter. Each adapter is resolved only when its provider is asked
+/// for, so a provider that is not configured fails at that call and the other one still works.
 /// </summary>
 internal class VirtualClassroomAdapterFactory : IVirtualClassroomAdapterFactory
 {
-    private readonly BrainCertAdapter brainCertAdapter;
-    private readonly MsTeamsAdapter msTeamsAdapter;
+    private readonly IServiceProvider serviceProvider;
 
     public VirtualClassroomAdapterFactory(
-        BrainCertAdapter brainCertAdapter,
-        MsTeamsAdapter msTeamsAdapter)
+        IServiceProvider serviceProvider)
     {
-        this.brainCertAdapter = brainCertAdapter;
-        this.msTeamsAdapter = msTeamsAdapter;
+        this.serviceProvider = serviceProvider;
     }
 
     public IVirtualClassroomAdapter CreateAdapter(VirtualClassroomProvider provider)
@@ -22,8 +21,8 @@ internal class VirtualClassroomAdapterFactory : IVirtualClassroomAdapterFactory
         // Any provider value outside these two cases throws NotSupportedException.
         return provider switch
         {
-            VirtualClassroomProvider.BrainCert => brainCertAdapter,
-            VirtualClassroomProvider.MsTeams => msTeamsAdapter,
+            VirtualClassroomProvider.BrainCert => serviceProvider.GetRequiredService<BrainCertAdapter>(),
+            VirtualClassroomProvider.MsTeams => serviceProvider.GetRequiredService<MsTeamsAdapter>(),
             _ => throw new NotSupportedException($"Provider '{provider}' not supported."),
         };
     }
