@@ -60,8 +60,7 @@ public class GraphStandIn : HttpMessageHandler
         JsonObject? reply;
         lock (drives)
         {
-            reply = request.Headers.Authorization?.Scheme != "Bearer" ? null
-                : Match(path, "/me/onlineMeetings") is not null ? (post ? CreateMeeting(body!) : List(meetings.Values))
+            reply = Match(path, "/me/onlineMeetings") is not null ? (post ? CreateMeeting(body!) : List(meetings.Values))
                 : Match(path, "/me/onlineMeetings/([^/]+)") is [var meetingId] ? meetings.GetValueOrDefault(meetingId)
                 : Match(path, "/me/drive") is not null ? new JsonObject { ["id"] = UserDriveId }
                 : Match(path, "/sites/([^/]+)/drive") is [var siteId] ? IdOf(siteDriveIds.GetValueOrDefault(siteId))
