@@ -56,7 +56,7 @@ public class BrainCertStandIn(string apiKey) : HttpMessageHandler
             return Error("A title, a start_time and an end_time in the format 'yyyy-MM-dd hh:mm tt' are required.");
         }
         var scheduled = new BrainCertClass(classes.Count + 1, query["title"]!, query["start_time"]!, query["end_time"]!,
-            int.Parse(query["timezone"] ?? "0", CultureInfo.InvariantCulture), int.Parse(query["datacenter"] ?? "0", CultureInfo.InvariantCulture), false);
+            Number(query, "timezone"), Number(query, "datacenter"), false);
         classes.Add(scheduled);
         return Ok(ClassJson(scheduled));
     }
@@ -65,10 +65,10 @@ public class BrainCertStandIn(string apiKey) : HttpMessageHandler
     {
         bool published = query["isPublished"] == "1";
         string search = query["search"] ?? "";
-        int limit = int.Parse(query["limit"] ?? "0", CultureInfo.InvariantCulture);
+        int limit = Number(query, "limit");
         IEnumerable<BrainCertClass> page = classes
             .Where(c => c.IsPublished == published && c.Title.Contains(search, StringComparison.OrdinalIgnoreCase))
-            .Skip(int.Parse(query["limitstart"] ?? "0", CultureInfo.InvariantCulture))
+            .Skip(Number(query, "limitstart"))
             .Take(limit > 0 ? limit : int.MaxValue);
         return Ok(new JsonObject { ["classes"] = new JsonArray([.. page.Select(c => (JsonNode)ClassJson(c))]) });
     }
@@ -108,6 +108,9 @@ public class BrainCertStandIn(string apiKey) : HttpMessageHandler
         ["end_time"] = c.EndTime,
         ["timezone"] = c.TimeZone.ToString(CultureInfo.InvariantCulture),
     };
+
+    private static int Number(NameValueCollection query, string name) =>
+        int.Parse(query[name] ?? "0", CultureInfo.InvariantCulture);
 
     private static bool IsBrainCertTime(string? time) =>
         DateTime.TryParseExact(time, TimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out _);

@@ -62,7 +62,7 @@ public class GraphStandIn : HttpMessageHandler
         {
             reply = Match(path, "/me/onlineMeetings") is not null ? (post ? CreateMeeting(body!) : List(meetings.Values))
                 : Match(path, "/me/onlineMeetings/([^/]+)") is [var meetingId] ? meetings.GetValueOrDefault(meetingId)
-                : Match(path, "/me/drive") is not null ? new JsonObject { ["id"] = UserDriveId }
+                : Match(path, "/me/drive") is not null ? IdOf(UserDriveId)
                 : Match(path, "/sites/([^/]+)/drive") is [var siteId] ? IdOf(siteDriveIds.GetValueOrDefault(siteId))
                 : Match(path, "/sites/([^/]+)") is [var siteKey] ? IdOf(siteIdsByKey.GetValueOrDefault(siteKey))
                 : Match(path, "/drives/([^/]+)/root:/(.+):") is [var driveId, var folderPath] ? FolderByPath(driveId, folderPath)
