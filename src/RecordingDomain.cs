@@ -5,7 +5,7 @@ namespace Substantive.ConnectServices.VirtualClassroom;
 /// <summary>
 /// Represents a recording of a class.
 /// </summary>
-[DebuggerDisplay("RecordingDomain Id: {RecordingId}")]
+[DebuggerDisplay("RecordingDomain Id: {Id}")]
 public record RecordingDomain
 {
     /// <summary>
