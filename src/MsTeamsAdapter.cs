@@ -75,8 +75,16 @@ internal class MsTeamsAdapter(GraphServiceClient graphClient, ILogger<MsTeamsAda
             return scheduledClasses;
         }
 
+        // Graph pages the listing; the iterator follows each next-page link, so no meeting is left
+        // out.
+        List<OnlineMeeting> onlineMeetings = [];
+        await PageIterator<OnlineMeeting, OnlineMeetingCollectionResponse>
+            .CreatePageIterator(this.graphClient, onlineMeetingsResponse, meeting => { onlineMeetings.Add(meeting); return true; })
+            .IterateAsync(cancellationToken)
+            .ConfigureAwait(continueOnCapturedContext: false);
+
         // Map each meeting to the domain model.
-        foreach (OnlineMeeting onlineMeeting in onlineMeetingsResponse?.Value ?? new())
+        foreach (OnlineMeeting onlineMeeting in onlineMeetings)
         {
             // Filter by search term if provided.
             if (!string.IsNullOrEmpty(filter.SearchTerm) && onlineMeeting.Subject?.Contains(filter.SearchTerm, StringComparison.OrdinalIgnoreCase) != true)
@@ -190,8 +198,15 @@ internal class MsTeamsAdapter(GraphServiceClient graphClient, ILogger<MsTeamsAda
             return [];
         }
 
+        // As with meetings, every page of the folder's children is read.
+        List<DriveItem> children = [];
+        await PageIterator<DriveItem, DriveItemCollectionResponse>
+            .CreatePageIterator(this.graphClient, driveItemChildren, child => { children.Add(child); return true; })
+            .IterateAsync(cancellationToken)
+            .ConfigureAwait(continueOnCapturedContext: false);
+
         List<RecordingDomain> recordings = [];
-        foreach (DriveItem item in driveItemChildren.Value)
+        foreach (DriveItem item in children)
         {
             // A recording belongs to a class when its file name contains the class ID, ignoring
             // case; the optional search term must also appear in the name.
@@ -248,8 +263,15 @@ internal class MsTeamsAdapter(GraphServiceClient graphClient, ILogger<MsTeamsAda
             return [];
         }
 
+        // As with meetings, every page of the folder's children is read.
+        List<DriveItem> files = [];
+        await PageIterator<DriveItem, DriveItemCollectionResponse>
+            .CreatePageIterator(this.graphClient, recordingFiles, file => { files.Add(file); return true; })
+            .IterateAsync(cancellationToken)
+            .ConfigureAwait(continueOnCapturedContext: false);
+
         List<RecordingDomain> results = [];
-        foreach (DriveItem item in recordingFiles.Value)
+        foreach (DriveItem item in files)
         {
             // As on the SharePoint path, the name must contain the class ID and the optional search
             // term, ignoring case.

@@ -1,12 +1,14 @@
 // Stand-in for Microsoft Graph (v1.0), which cannot be reached from here: an in-process
 // HttpMessageHandler that keeps online meetings, the user's OneDrive and SharePoint sites with their
-// drives, folders and files in memory, and serves the calls that MsTeamsAdapter makes. Anything
-// unknown answers 404 with Graph's error body. Recording files are added by the caller, as Teams adds
+// drives, folders and files in memory, and serves the calls that MsTeamsAdapter makes. Listings come
+// in pages of PageSize items, each but the last with an "@odata.nextLink". Anything unknown answers 404
+// with Graph's error body. Recording files are added by the caller, as Teams adds
 // them after a meeting.
 using System.Net;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using System.Web;
 
 namespace Substantive.ConnectServices.VirtualClassroom.Stubs;
 
@@ -23,6 +25,9 @@ public class GraphStandIn : HttpMessageHandler
     public GraphStandIn() => drives[UserDriveId] = [];
 
     public string UserDriveId { get; } = NewId();
+
+    /// <summary>How many items a listing holds at most before its next-page link.</summary>
+    public int PageSize { get; set; } = 100;
 
     /// <summary>Adds a SharePoint site, addressed as "hostname:path:", and returns the id of its drive.</summary>
     public string AddSite(string hostname, string path)
@@ -54,19 +59,20 @@ public class GraphStandIn : HttpMessageHandler
 
     protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
     {
-        string path = request.RequestUri!.AbsolutePath;
+        Uri uri = request.RequestUri!;
+        string path = uri.AbsolutePath;
         bool post = request.Method == HttpMethod.Post;
         JsonObject? body = post ? JsonNode.Parse(await request.Content!.ReadAsStringAsync(cancellationToken))!.AsObject() : null;
         JsonObject? reply;
         lock (drives)
         {
-            reply = Match(path, "/me/onlineMeetings") is not null ? (post ? CreateMeeting(body!) : List(meetings.Values))
+            reply = Match(path, "/me/onlineMeetings") is not null ? (post ? CreateMeeting(body!) : Page(meetings.Values, uri))
                 : Match(path, "/me/onlineMeetings/([^/]+)") is [var meetingId] ? meetings.GetValueOrDefault(meetingId)
                 : Match(path, "/me/drive") is not null ? IdOf(UserDriveId)
                 : Match(path, "/sites/([^/]+)/drive") is [var siteId] ? IdOf(siteDriveIds.GetValueOrDefault(siteId))
                 : Match(path, "/sites/([^/]+)") is [var siteKey] ? IdOf(siteIdsByKey.GetValueOrDefault(siteKey))
                 : Match(path, "/drives/([^/]+)/root:/(.+):") is [var driveId, var folderPath] ? FolderByPath(driveId, folderPath)
-                : Match(path, "/drives/([^/]+)/items/([^/]+)/children") is [var itemDriveId, var itemId] ? Children(itemDriveId, itemId)
+                : Match(path, "/drives/([^/]+)/items/([^/]+)/children") is [var itemDriveId, var itemId] ? Children(itemDriveId, itemId, uri)
                 : null;
         }
 
@@ -100,11 +106,20 @@ public class GraphStandIn : HttpMessageHandler
             ? new JsonObject { ["id"] = folder.Id, ["name"] = folderPath.Split('/')[^1], ["folder"] = new JsonObject { ["childCount"] = folder.Files.Count } }
             : null;
 
-    private JsonObject? Children(string driveId, string itemId) =>
-        drives.GetValueOrDefault(driveId)?.Values.FirstOrDefault(folder => folder.Id == itemId) is { } folder ? List(folder.Files) : null;
+    private JsonObject? Children(string driveId, string itemId, Uri uri) =>
+        drives.GetValueOrDefault(driveId)?.Values.FirstOrDefault(folder => folder.Id == itemId) is { } folder ? Page(folder.Files, uri) : null;
 
-    private static JsonObject List(IEnumerable<JsonObject> items) =>
-        new() { ["value"] = new JsonArray([.. items.Select(item => item.DeepClone())]) };
+    /// <summary>Lists the page of items that the request's "$skiptoken" (the count to skip) starts.</summary>
+    private JsonObject Page(ICollection<JsonObject> items, Uri uri)
+    {
+        int skip = int.TryParse(HttpUtility.ParseQueryString(uri.Query)["$skiptoken"], out int count) ? count : 0;
+        JsonObject page = new() { ["value"] = new JsonArray([.. items.Skip(skip).Take(PageSize).Select(item => item.DeepClone())]) };
+        if (skip + PageSize < items.Count)
+        {
+            page["@odata.nextLink"] = $"{uri.GetLeftPart(UriPartial.Path)}?$skiptoken={skip + PageSize}";
+        }
+        return page;
+    }
 
     private static JsonObject? IdOf(string? id) => id is null ? null : new JsonObject { ["id"] = id };
 

@@ -21,9 +21,10 @@ public class MsTeamsTests : HostedServiceTests
     }
 
     [Fact]
-    public async Task ListFiltersTheMeetingsBySubject()
+    public async Task ListFiltersTheMeetingsOfEveryPageBySubject()
     {
         IVirtualClassroomService service = await StartAsync(BothProviders);
+        Graph.PageSize = 1;
         await service.ScheduleClassAsync(MsTeams, Class("Algebra", Start));
         ScheduledClassDomain history = await service.ScheduleClassAsync(MsTeams, Class("History", Start));
 
@@ -50,9 +51,10 @@ public class MsTeamsTests : HostedServiceTests
     }
 
     [Fact]
-    public async Task RecordingsComeFromOneDriveMatchingTheClassAndTheSearch()
+    public async Task RecordingsComeFromEveryPageOfOneDriveMatchingTheClassAndTheSearch()
     {
         IVirtualClassroomService service = await StartAsync(BothProviders);
+        Graph.PageSize = 1;
         Graph.AddFile(Graph.UserDriveId, "Recordings", "class-1 part1.mp4");
         Graph.AddFile(Graph.UserDriveId, "Recordings", "class-1 part2.mp4");
         Graph.AddFile(Graph.UserDriveId, "Recordings", "class-2 part2.mp4");
@@ -63,11 +65,13 @@ public class MsTeamsTests : HostedServiceTests
     }
 
     [Fact]
-    public async Task RecordingsComeFromTheSharePointSiteWhenOneDriveHoldsNoneForTheClass()
+    public async Task RecordingsComeFromEveryPageOfTheSharePointSiteWhenOneDriveHoldsNoneForTheClass()
     {
         IVirtualClassroomService service = await StartAsync(BothProviders);
+        Graph.PageSize = 1;
         Graph.AddFile(Graph.UserDriveId, "Recordings", "class-2.mp4");
         string siteDriveId = Graph.AddSite("myTenant.sharepoint.com", "/sites/MyTeamSite");
+        Graph.AddFile(siteDriveId, "General/Recordings", "class-2.mp4");
         Graph.AddFile(siteDriveId, "General/Recordings", "class-1.mp4");
 
         List<RecordingDomain> recordings = await service.GetClassRecordingsAsync(MsTeams, "class-1");
