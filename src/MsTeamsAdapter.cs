@@ -241,11 +241,19 @@ internal class MsTeamsAdapter(GraphServiceClient graphClient, ILogger<MsTeamsAda
             return [];
         }
 
-        // Get the Recordings folder.
-        DriveItem? recordingsFolder = await this.graphClient.Drives[userDrive.Id].Root
-            .ItemWithPath("Recordings")
-            .GetAsync(null, cancellationToken)
-            .ConfigureAwait(continueOnCapturedContext: false);
+        // Get the Recordings folder; Graph answers 404 when the user has none.
+        DriveItem? recordingsFolder;
+        try
+        {
+            recordingsFolder = await this.graphClient.Drives[userDrive.Id].Root
+                .ItemWithPath("Recordings")
+                .GetAsync(null, cancellationToken)
+                .ConfigureAwait(continueOnCapturedContext: false);
+        }
+        catch (ODataError exceptionItem) when (exceptionItem.ResponseStatusCode == 404)
+        {
+            recordingsFolder = null;
+        }
 
         if (recordingsFolder == null)
         {

@@ -80,6 +80,16 @@ public class MsTeamsTests : HostedServiceTests
     }
 
     [Fact]
+    public async Task WithoutARecordingsFolderInOneDriveTheSharePointSiteIsSearched()
+    {
+        IVirtualClassroomService service = await StartAsync(BothProviders);
+        string siteDriveId = Graph.AddSite("myTenant.sharepoint.com", "/sites/MyTeamSite");
+        Graph.AddFile(siteDriveId, "General/Recordings", "class-1.mp4");
+
+        Assert.Single(await service.GetClassRecordingsAsync(MsTeams, "class-1"));
+    }
+
+    [Fact]
     public async Task AMissingSharePointFolderGivesNoRecordings()
     {
         IVirtualClassroomService service = await StartAsync(BothProviders);
