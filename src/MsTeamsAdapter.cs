@@ -7,6 +7,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Graph;
 using Microsoft.Graph.Models;
 using Microsoft.Graph.Models.ODataErrors;
+using Microsoft.Kiota.Abstractions.Serialization;
 
 namespace Substantive.ConnectServices.VirtualClassroom;
 
@@ -75,13 +76,8 @@ internal class MsTeamsAdapter(GraphServiceClient graphClient, ILogger<MsTeamsAda
             return scheduledClasses;
         }
 
-        // Graph pages the listing; the iterator follows each next-page link, so no meeting is left
-        // out.
-        List<OnlineMeeting> onlineMeetings = [];
-        await PageIterator<OnlineMeeting, OnlineMeetingCollectionResponse>
-            .CreatePageIterator(this.graphClient, onlineMeetingsResponse, meeting => { onlineMeetings.Add(meeting); return true; })
-            .IterateAsync(cancellationToken)
-            .ConfigureAwait(continueOnCapturedContext: false);
+        List<OnlineMeeting> onlineMeetings = await this.ReadAllPagesAsync<OnlineMeeting, OnlineMeetingCollectionResponse>(
+            onlineMeetingsResponse, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 
         // Map each meeting to the domain model.
         foreach (OnlineMeeting onlineMeeting in onlineMeetings)
@@ -198,12 +194,8 @@ internal class MsTeamsAdapter(GraphServiceClient graphClient, ILogger<MsTeamsAda
             return [];
         }
 
-        // As with meetings, every page of the folder's children is read.
-        List<DriveItem> children = [];
-        await PageIterator<DriveItem, DriveItemCollectionResponse>
-            .CreatePageIterator(this.graphClient, driveItemChildren, child => { children.Add(child); return true; })
-            .IterateAsync(cancellationToken)
-            .ConfigureAwait(continueOnCapturedContext: false);
+        List<DriveItem> children = await this.ReadAllPagesAsync<DriveItem, DriveItemCollectionResponse>(
+            driveItemChildren, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 
         List<RecordingDomain> recordings = [];
         foreach (DriveItem item in children)
@@ -271,12 +263,8 @@ internal class MsTeamsAdapter(GraphServiceClient graphClient, ILogger<MsTeamsAda
             return [];
         }
 
-        // As with meetings, every page of the folder's children is read.
-        List<DriveItem> files = [];
-        await PageIterator<DriveItem, DriveItemCollectionResponse>
-            .CreatePageIterator(this.graphClient, recordingFiles, file => { files.Add(file); return true; })
-            .IterateAsync(cancellationToken)
-            .ConfigureAwait(continueOnCapturedContext: false);
+        List<DriveItem> files = await this.ReadAllPagesAsync<DriveItem, DriveItemCollectionResponse>(
+            recordingFiles, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 
         List<RecordingDomain> results = [];
         foreach (DriveItem item in files)
@@ -298,6 +286,21 @@ internal class MsTeamsAdapter(GraphServiceClient graphClient, ILogger<MsTeamsAda
         }
 
         return results;
+    }
+
+    /// <summary>
+    /// Graph pages its listings: collects the items of the first page and of every page that the
+    /// next-page links lead to.
+    /// </summary>
+    private async Task<List<TItem>> ReadAllPagesAsync<TItem, TPage>(TPage firstPage, CancellationToken cancellationToken)
+        where TPage : IParsable, IAdditionalDataHolder, new()
+    {
+        List<TItem> items = [];
+        await PageIterator<TItem, TPage>
+            .CreatePageIterator(this.graphClient, firstPage, item => { items.Add(item); return true; })
+            .IterateAsync(cancellationToken)
+            .ConfigureAwait(continueOnCapturedContext: false);
+        return items;
     }
 
     /// <summary>
