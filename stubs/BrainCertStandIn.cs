@@ -70,7 +70,7 @@ public class BrainCertStandIn(string apiKey) : HttpMessageHandler
             .Where(c => c.IsPublished == published && c.Title.Contains(search, StringComparison.OrdinalIgnoreCase))
             .Skip(Number(query, "limitstart"))
             .Take(limit > 0 ? limit : int.MaxValue);
-        return Ok(new JsonObject { ["classes"] = new JsonArray([.. page.Select(c => (JsonNode)ClassJson(c))]) });
+        return Ok(new JsonObject { ["classes"] = new JsonArray([.. page.Select(ClassJson)]) });
     }
 
     private static JsonObject Launch(Uri requestUri, BrainCertClass found, NameValueCollection query)
@@ -85,7 +85,7 @@ public class BrainCertStandIn(string apiKey) : HttpMessageHandler
     {
         IEnumerable<JsonNode> matching = recordings
             .Where(r => r.ClassId == found.ClassId && r.RecordingUrl.Contains(search ?? "", StringComparison.OrdinalIgnoreCase))
-            .Select(r => (JsonNode)new JsonObject
+            .Select(r => new JsonObject
             {
                 ["recording_id"] = r.RecordingId,
                 ["recording_url"] = r.RecordingUrl,
